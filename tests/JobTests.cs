@@ -225,4 +225,48 @@ public class JobTests : IDisposable
         ctrl.Message("Desk");
         Assert.Equal(1, OnDemandRendering.renderFrameInterval);
     }
+
+    [Fact]
+    public void NightTurnsTheLockSunAndDarkensTheLandscapeUntilDay()
+    {
+        Start();
+        ctrl.TimeChange(0.5f);
+        Send("Lock_1");
+        Vector3 daySun = ctrl.sun.rotation * Vector3.forward;
+        Send("Night");
+        Assert.True((ctrl.sun.rotation * Vector3.forward - daySun).magnitude > 0.05f);
+        Assert.Equal(0f, Landscape(0).GetComponent<Renderer>().material.GetFloat("_dayt"), 2);
+        Send("Day", 4);
+        Assert.True((ctrl.sun.rotation * Vector3.forward - daySun).magnitude < 0.001f);
+        Assert.Equal(1f, Landscape(0).GetComponent<Renderer>().material.GetFloat("_dayt"), 2);
+    }
+
+    [Fact]
+    public void LandAskedOnTheLockScreenShowsOnceLanded()
+    {
+        Start();
+        Send("Lock_1");
+        Send("Land_2");
+        Assert.Equal(0, ctrl.tgtLandsPoint);
+        Send("Desk");
+        Assert.Equal(2, ctrl.tgtLandsPoint);
+        Assert.True(Landscape(2).GetComponent<Renderer>().enabled);
+        Assert.False(Landscape(0).GetComponent<Renderer>().enabled);
+    }
+
+    [Fact]
+    public void ChangeLockMovesTheLockCameraOnly()
+    {
+        Start();
+        Vector3 aod = Cam.position;
+        Send("Lock_1");
+        Vector3 settled = Cam.position;
+        ctrl.ChangeLock();
+        Wallpaper.Run(3);
+        Assert.True((Cam.position - settled).magnitude > 0.5f, "the camera stayed at " + settled);
+        Send("AODIDX_0");
+        ctrl.ChangeLock();
+        Wallpaper.Run(3);
+        Assert.Equal(aod, Cam.position);
+    }
 }

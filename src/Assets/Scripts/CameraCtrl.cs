@@ -462,6 +462,11 @@ public class CameraCtrl : MonoBehaviour
             {
                 SendMsgToOS("LandFinish");
                 changeToLanding = false;
+                if (cacheLand >= 0)
+                {
+                    SetLand(cacheLand);
+                    cacheLand = -1;
+                }
             }
             if (curState == ViewState.AOD && changeToLanding)
             {
@@ -503,7 +508,7 @@ public class CameraCtrl : MonoBehaviour
         if (landCtrl != null)
             landCtrl.UpdateTexture(curLandLerp);
 
-        Vector3 curLocalAcce = Vector3.zero;
+        Vector3 curLocalAcce = forceAcce;
         curLocalAcce.z = 0;
         curLocalAcce.Normalize();
         curLocalAcce.y *= curState == ViewState.Land ? 0.15f : 1;
@@ -1505,9 +1510,11 @@ public class CameraCtrl : MonoBehaviour
     {
         if (op == "Night")
         {
+            forceNight = true;
         }
         else if (op == "Day")
         {
+            forceNight = false;
         }
         else if (op == "Lock")
         {
