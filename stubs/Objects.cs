@@ -94,7 +94,7 @@ namespace UnityEngine
             }
         }
 
-        /// <summary>Host side: marks this object and its children as an asset, whose behaviours the loop does not run.</summary>
+        /// <summary>Marks this object and its children as an asset, whose behaviours the loop does not run.</summary>
         internal void MarkAsset()
         {
             foreach (Transform t in GetComponentsInChildren<Transform>())
