@@ -585,11 +585,10 @@ public class CameraCtrl : MonoBehaviour
                 curSun = Vector3.Lerp(aodStartFocus, aodSun.sun, curper);
                 curPSun = Vector3.Lerp(startPSun, aodSun.pSun, curper);
 
-                Quaternion StartSunQuat = startSunQuat;
                 Quaternion s1 = Quaternion.Euler(aodSun.sun);
                 Quaternion s2 = Quaternion.Euler(aodSun.pSun) * s1;
 
-                Quaternion rotSun = Quaternion.Slerp(StartSunQuat, s2, curper);
+                Quaternion rotSun = Quaternion.Slerp(startSunQuat, s2, curper);
 
                 sunDirect.rotation = rotSun;
 
@@ -653,11 +652,10 @@ public class CameraCtrl : MonoBehaviour
                 curper = quadOut(t);
 
 
-                Quaternion StartSunQuat = startSunQuat;
                 Quaternion rotSun;
                 Quaternion s1 = Quaternion.Euler(lockSun.sun);
                 Quaternion s2 = Quaternion.Euler(lockSun.pSun) * s1;
-                rotSun = Slerp(StartSunQuat, s2, q1, curper);
+                rotSun = Slerp(startSunQuat, s2, q1, curper);
                 sunDirect.rotation = rotSun;
 
                 curSun = Vector3.Lerp(startSun, lockSun.sun, curper);
@@ -702,10 +700,9 @@ public class CameraCtrl : MonoBehaviour
 
             float curper = quadInOut(sinOut(t));
 
-            Vector3 from = startPos;
             Vector3 landFrom = Land_prdn[landIdx].posDay;
 
-            Vector3 pos = Vector3.Lerp(from, landFrom, curper);
+            Vector3 pos = Vector3.Lerp(startPos, landFrom, curper);
             transform.position = pos;
             if (curCamRot < targetCamRot)
             {
@@ -735,12 +732,11 @@ public class CameraCtrl : MonoBehaviour
             curSun = Vector3.Lerp(startSun, landSun.sun, curper);
             curPSun = Vector3.Lerp(startPSun, landSun.pSun, curper);
 
-            Quaternion StartSunQuat = startSunQuat;
             Quaternion rotSun;
             Quaternion s1 = Quaternion.Euler(landSun.sun);
             Quaternion s2 = Quaternion.Euler(landSun.pSun) * s1;
 
-            rotSun = Slerp(StartSunQuat, s2, q1, curper);
+            rotSun = Slerp(startSunQuat, s2, q1, curper);
 
             sunDirect.rotation = rotSun;
 
