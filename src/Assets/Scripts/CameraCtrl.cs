@@ -575,14 +575,14 @@ public class CameraCtrl : MonoBehaviour
 
                 transform.rotation = Quaternion.LookRotation(startLook.normalized, startUpOrg);
 
-                Vector3 aodStartFocus = startSun;
+                Vector3 aodStartSun = startSun;
                 if (swapSun)
                 {
-                    aodStartFocus.y -= 360;
+                    aodStartSun.y -= 360;
                 }
 
                 curper = quadOut(t);
-                curSun = Vector3.Lerp(aodStartFocus, aodSun.sun, curper);
+                curSun = Vector3.Lerp(aodStartSun, aodSun.sun, curper);
                 curPSun = Vector3.Lerp(startPSun, aodSun.pSun, curper);
 
                 Quaternion s1 = Quaternion.Euler(aodSun.sun);
@@ -611,9 +611,9 @@ public class CameraCtrl : MonoBehaviour
             else if (curState == ViewState.Lock)
             {
                 float curper = spring(t, 0.95f, 0.99f);
-                Vector3 aodFrom = Lock_prdn[camIdx].posDay;
+                Vector3 lockFrom = Lock_prdn[camIdx].posDay;
 
-                Vector3 pos = Vector3.Lerp(startPos, aodFrom, curper);
+                Vector3 pos = Vector3.Lerp(startPos, lockFrom, curper);
                 transform.position = pos;
                 if (curCamRot < 0)
                 {
@@ -627,7 +627,7 @@ public class CameraCtrl : MonoBehaviour
                 transform.position += acceOffset;
 
                 Quaternion q1 = Quaternion.Euler(Lock_prdn[camIdx].rotDay);
-                Vector3 lookTgt = aodFrom + q1 * Vector3.forward * tgtDistLock;
+                Vector3 lookTgt = lockFrom + q1 * Vector3.forward * tgtDistLock;
 
                 Vector3 lookup = q1 * Vector3.up;
 
@@ -1257,11 +1257,11 @@ public class CameraCtrl : MonoBehaviour
             }
             for (int i = 0; i < parts.Length; i++)
             {
-                var startColorTime = parts[i].colorOverLifetime;
-                Gradient startcolorG = new Gradient();
-                startcolorG.SetKeys(new GradientColorKey[2] { new GradientColorKey(Color.white, 0.0f), new GradientColorKey(Color.white, 1.0f) }
+                var colorOverLifetime = parts[i].colorOverLifetime;
+                Gradient alphaGradient = new Gradient();
+                alphaGradient.SetKeys(new GradientColorKey[2] { new GradientColorKey(Color.white, 0.0f), new GradientColorKey(Color.white, 1.0f) }
                             , new GradientAlphaKey[3] { new GradientAlphaKey(0.0f, 0.0f), new GradientAlphaKey(effectTimer, 0.25f), new GradientAlphaKey(effectTimer, 1.0f) });//透明度改变交由Unity处理
-                startColorTime.color = startcolorG;
+                colorOverLifetime.color = alphaGradient;
             }
         }
         if (EffectLight != null)
@@ -1279,9 +1279,9 @@ public class CameraCtrl : MonoBehaviour
         }
         else if (curState == ViewState.Lock)
         {
-            Vector3 aodFrom = Lock_prdn[camIdx].posDay;
+            Vector3 lockFrom = Lock_prdn[camIdx].posDay;
             Quaternion q1 = Quaternion.Euler(Lock_prdn[camIdx].rotDay);
-            transform.position = aodFrom;
+            transform.position = lockFrom;
             transform.rotation = q1;
         }
 
