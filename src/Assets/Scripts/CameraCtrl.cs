@@ -846,7 +846,7 @@ public class CameraCtrl : MonoBehaviour
             transform.position = AOD_prdn[aodIdx].posDay;
 
 
-            aodtgt = cam.ScreenToWorldPoint(new Vector3(UnityEngine.Screen.width * 0.5f, Screen.height - y * resScale, transform.position.magnitude));
+            aodtgt = cam.ScreenToWorldPoint(new Vector3(Screen.width * 0.5f, Screen.height - y * resScale, transform.position.magnitude));
             aodcur = aodtgt;
 
             transform.position = pos;
@@ -1201,9 +1201,9 @@ public class CameraCtrl : MonoBehaviour
 
         startSunQuat = Quaternion.Euler(aodSun.pSun) * Quaternion.Euler(aodSun.sun);
 
-        skyAmbient = UnityEngine.RenderSettings.ambientSkyColor;
-        EquatorAmbient = UnityEngine.RenderSettings.ambientEquatorColor;
-        GroundAmbient = UnityEngine.RenderSettings.ambientGroundColor;
+        skyAmbient = RenderSettings.ambientSkyColor;
+        EquatorAmbient = RenderSettings.ambientEquatorColor;
+        GroundAmbient = RenderSettings.ambientGroundColor;
     }
 
     private ParticleSystem[] parts = null;
@@ -1680,7 +1680,7 @@ public class CameraCtrl : MonoBehaviour
         {
             int index = op.IndexOf("_") + 1;
             string rate = op.Substring(index);
-            this.SpeedChange(int.Parse(rate));
+            SpeedChange(int.Parse(rate));
         }
         else if (op.IndexOf("ResScale") >= 0)
         {
@@ -1828,7 +1828,7 @@ public class CameraCtrl : MonoBehaviour
     public void UpdateRefresh()
     {
         bool isNotLand = rt < 1;
-        if ((OnDemandRendering.renderFrameInterval > 1) & (isNotLand))
+        if ((OnDemandRendering.renderFrameInterval > 1) && isNotLand)
         {
             OnDemandRendering.renderFrameInterval = 1;
             goSlowTimer = 1.5f;
@@ -1931,8 +1931,6 @@ public class CameraCtrl : MonoBehaviour
     private bool changeToLanding = false;
     public PlanetAxisRot baseRot;
 
-    #region something
-
     public struct SunSet
     {
         public Vector3 sun;
@@ -1943,7 +1941,6 @@ public class CameraCtrl : MonoBehaviour
     protected bool swapSun = false;//重置反转日光位置
 
     protected bool AOD2Land = false;
-    #endregion
 
     #region 调整飞出去的速度
     private float atomTimer = 0;
