@@ -100,7 +100,7 @@ public class CameraCtrl : MonoBehaviour
 
     public int forceCamIdx = -1;
 
-    protected Renderer preLandscape, landscape, landscaver2;
+    protected Renderer preLandscape, landscape, landscapeCover2;
     protected LandscapeRotate landCtrl;
 
     public Vector3 acceOffset = Vector3.zero;
@@ -1186,8 +1186,8 @@ public class CameraCtrl : MonoBehaviour
 
         focusOrgRot = PeriodRotationInv(focus.eulerAngles);
 
-        if (landscaver2 != null)
-            landscaver2.enabled = false;
+        if (landscapeCover2 != null)
+            landscapeCover2.enabled = false;
 
 
         if (noOnDemandRendering)
@@ -1355,7 +1355,7 @@ public class CameraCtrl : MonoBehaviour
                 }
                 preLandscape = null;
                 landscape = null;
-                landscaver2 = null;
+                landscapeCover2 = null;
                 landCtrl = null;
                 landChangeTimer = 1;
             }
@@ -1403,7 +1403,7 @@ public class CameraCtrl : MonoBehaviour
 
             if (landtransform != null)
             {
-                landscaver2 = landtransform.GetChild(0).GetComponent<Renderer>();
+                landscapeCover2 = landtransform.GetChild(0).GetComponent<Renderer>();
                 landCtrl = landtransform.GetComponent<LandscapeRotate>();
             }
             if (landCtrl != null && curState == ViewState.Land)
@@ -1442,7 +1442,7 @@ public class CameraCtrl : MonoBehaviour
             }
             preLandscape = null;
             landscape = null;
-            landscaver2 = null;
+            landscapeCover2 = null;
             landCtrl = null;
             landChangeTimer = 1;
             int tmp = tgtLandsPoint;
